@@ -81,7 +81,7 @@ public class VehicleCamera : MonoBehaviour {
 	
 		this.sound = PlayerPrefs.GetInt("Sound",1);
 	
-		if(this.sound == 0){
+		if(this.sound == 0 || Time.timeScale == 0){
 			AudioListener.volume = 0;
 		}else{
 			AudioListener.volume = 1;
@@ -133,12 +133,12 @@ public class VehicleCamera : MonoBehaviour {
 		
 		
 		if(Input.GetKeyDown(KeyCode.Escape)){
-			// Pausing sets timeScale to 0 and disables the camera, car control and car GUI;
-			// resuming restores them and reapplies the saved sound setting.
+			// Pausing sets timeScale to 0, mutes the sound and disables car control and car GUI, while
+			// the camera stays enabled to resume; resuming restores them and reapplies the saved sound
+			// setting.
 			if(Time.timeScale > 0){
 				AudioListener.volume = 0;
 				Time.timeScale = 0;
-				gameObject.GetComponent<VehicleCamera>().enabled = false;
 				pauseGUI.gameObject.SetActive(true);
 				car.GetComponent<VehicleControl>().enabled = false;
 				car.GetComponent<VehicleGUI>().enabled = false;
@@ -193,7 +193,6 @@ public class VehicleCamera : MonoBehaviour {
 						pauseGUI.gameObject.SetActive(true);
 						car.GetComponent<VehicleControl>().enabled = false;
 						car.GetComponent<VehicleGUI>().enabled = false;
-						gameObject.GetComponent<VehicleCamera>().enabled = false;
 					}
 					else{
 						Time.timeScale = 1;
@@ -205,7 +204,7 @@ public class VehicleCamera : MonoBehaviour {
 						pauseGUI.gameObject.SetActive(false);
 						car.GetComponent<VehicleControl>().enabled = true;
 						car.GetComponent<VehicleGUI>().enabled = true;
-						gameObject.GetComponent<VehicleCamera>().enabled = false;
+						gameObject.GetComponent<VehicleCamera>().enabled = true;
 					}
 				}
 			}
