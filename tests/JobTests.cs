@@ -20,8 +20,8 @@ public class JobTests : System.IDisposable {
 		File.Delete(PlayerPrefs.path);
 	}
 
-	Scene Start () {
-		return scene = new Scene();
+	void Start () {
+		scene = new Scene();
 	}
 
 	void Do (params string[] commands) {
