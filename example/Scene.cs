@@ -111,6 +111,12 @@ public class Scene {
 			case "touch 2":
 				Input.touches.Add(new Touch { position = new Vector2 { x = n(1), y = n(2) } });
 				break;
+			case "hold 2":
+				Input.touches.Add(new Touch { position = new Vector2 { x = n(1), y = n(2) }, phase = TouchPhase.Stationary });
+				break;
+			case "lift 0":
+				Input.touches.Clear();
+				break;
 			case "click 0":
 				start.gameObject.SendMessage("OnMouseDown");
 				break;

@@ -185,7 +185,7 @@ public class VehicleCamera : MonoBehaviour {
 			// empty.
 			if(setB.Contains(touch))
 			{
-				if( Input.GetTouch(0).phase == TouchPhase.Began )
+				if( Input.GetTouch(i).phase == TouchPhase.Began )
 				{
 					if(Time.timeScale > 0){
 						AudioListener.volume = 0;
@@ -212,7 +212,7 @@ public class VehicleCamera : MonoBehaviour {
 			
 			if(respB.Contains(touch))
 			{
-				if( Input.GetTouch(0).phase == TouchPhase.Began )
+				if( Input.GetTouch(i).phase == TouchPhase.Began )
 				{
 					if(target.localEulerAngles.z > 170 && target.localEulerAngles.z < 210){
 						target.Rotate(0, 0 , 180);
@@ -222,7 +222,7 @@ public class VehicleCamera : MonoBehaviour {
 			
 			if(cam1.Contains(touch))
 			{
-				if( Input.GetTouch(0).phase == TouchPhase.Began )
+				if( Input.GetTouch(i).phase == TouchPhase.Began )
 				{
 					Switch ++;
 					if(Switch > cameraSwitchView.Length){

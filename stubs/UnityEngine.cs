@@ -367,14 +367,14 @@ public static class AudioListener {
 
 public enum KeyCode { H, Escape, P, C, I, O }
 
-public enum TouchPhase { Began }
+public enum TouchPhase { Began, Stationary }
 
 public struct Touch {
 	public Vector2 position;
 	public TouchPhase phase;
 }
 
-// Keys and touches set here last one frame of PlayerLoop.
+// Keys and touches that begin last one frame of PlayerLoop; a stationary touch stays until removed.
 public static class Input {
 	public static List<KeyCode> keysDown = new List<KeyCode>();
 	public static List<Touch> touches = new List<Touch>();
@@ -451,7 +451,7 @@ public static class PlayerLoop {
 			b.Call("OnGUI", null);
 		}
 		Input.keysDown.Clear();
-		Input.touches.Clear();
+		Input.touches.RemoveAll(t => t.phase == TouchPhase.Began);
 	}
 
 	static List<MonoBehaviour> Live (bool started) {

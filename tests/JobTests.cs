@@ -85,6 +85,8 @@ public class JobTests : System.IDisposable {
 		Assert.Equal(scene.view.SkyLineCameras[1].position, scene.view.transform.position);
 		Do("press C", "press C", "wait 2");
 		Near(chase, scene.view.transform.position);
+		Do("hold 500 300", "touch 50 618", "lift");
+		Assert.Equal(scene.view.SkyLineCameras[0].position, scene.view.transform.position);
 	}
 
 	[Fact]
