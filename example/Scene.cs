@@ -109,10 +109,8 @@ public class Scene {
 				Input.keysDown.Add(Enum.Parse<KeyCode>(w[1], true));
 				break;
 			case "touch 2":
-				Input.touches.Add(new Touch { position = new Vector2 { x = n(1), y = n(2) } });
-				break;
 			case "hold 2":
-				Input.touches.Add(new Touch { position = new Vector2 { x = n(1), y = n(2) }, phase = TouchPhase.Stationary });
+				Input.touches.Add(new Touch { position = new Vector2 { x = n(1), y = n(2) }, phase = w[0] == "hold" ? TouchPhase.Stationary : TouchPhase.Began });
 				break;
 			case "lift 0":
 				Input.touches.Clear();
