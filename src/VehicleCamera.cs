@@ -234,15 +234,15 @@ public class VehicleCamera : MonoBehaviour {
 		
 		
 		if(Switch == 0){
-			// Damped yaw toward the car's heading; pitch stays at Angle and yAngle is not used
+			// Damped yaw toward the car's heading; pitch stays at Angle and xAngle is not used
 			// below.
-			float xAngle = Mathf.SmoothDampAngle(transform.eulerAngles.y, target.eulerAngles.y, ref yVelocity, smooth); 
-			float yAngle = Mathf.SmoothDampAngle(transform.eulerAngles.x,target.eulerAngles.x + Angle, ref xVelocity, smooth);
+			float yAngle = Mathf.SmoothDampAngle(transform.eulerAngles.y, target.eulerAngles.y, ref yVelocity, smooth); 
+			float xAngle = Mathf.SmoothDampAngle(transform.eulerAngles.x,target.eulerAngles.x + Angle, ref xVelocity, smooth);
         
 	        Vector3 position = target.position;
-	        position += Quaternion.Euler(Angle, xAngle, 0) * new Vector3(0, 0, -distance);
+	        position += Quaternion.Euler(Angle, yAngle, 0) * new Vector3(0, 0, -distance);
         
-	        transform.eulerAngles = new Vector3(Angle, xAngle, 0);
+	        transform.eulerAngles = new Vector3(Angle, yAngle, 0);
         
 	        //line of sight
 	        Vector3 direction =   transform.rotation * -Vector3.forward;
