@@ -170,11 +170,11 @@ public class chkCont : MonoBehaviour {
 		GUI.color = Color.cyan;
 		if ( sec >= 10 )
 		{
-			GUI.Label(new Rect(Screen.width/2.2f,0,150,55),""+"0" + min+ " : " + sec);
+			GUI.Label(new Rect(Screen.width/2.2f,0,150,55),"0" + min+ " : " + sec);
 		}
 		else
 		{
-			GUI.Label(new Rect(Screen.width/2.2f,0,150,55),""+"0" + min+ " : 0" + sec);
+			GUI.Label(new Rect(Screen.width/2.2f,0,150,55),"0" + min+ " : 0" + sec);
 		}
 		
 	}
