@@ -248,8 +248,8 @@ public class chkCont : MonoBehaviour {
 					PlayerPrefs.SetFloat("TotalTime",120);
 				}
 			}
-			// This test also runs after level 0 completes, but "a" was reset to 0, so the
-			// increment only moves to index 1 of this route.
+			// lvlCHKP is read in Update, so completing level 0 does not run this test in the same
+			// call.
 			if(lvlCHKP == 1){
 				a++;
 				if(a < chkpositions1.Length){
