@@ -5,7 +5,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/jobs.md, then the branches they rest on; each drives the example's scene
+/// One test a job the scripts offer, then the branches they rest on; each drives the example's scene
 /// with its commands, on a PlayerPrefs file of its own.
 /// </summary>
 public class JobTests : System.IDisposable {
@@ -39,7 +39,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J1_PoliceLightsFlashTheCycleAndTurnOff () {
+	public void PoliceLightsFlashTheCycleAndTurnOff () {
 		Start();
 		Do("press H");
 		string steps = Lights();
@@ -57,7 +57,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J2_TheChosenCarIsFollowedAndAnObstaclePullsTheCameraIn () {
+	public void TheChosenCarIsFollowedAndAnObstaclePullsTheCameraIn () {
 		PlayerPrefs.SetInt("Car", 2);
 		Start();
 		Assert.Equal(new[] { false, false, true, false, false }, System.Array.ConvertAll(scene.cars, c => c.activeSelf));
@@ -76,7 +76,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J3_CAndTheCameraButtonCycleTheViewsBackToTheChase () {
+	public void CAndTheCameraButtonCycleTheViewsBackToTheChase () {
 		Start();
 		Vector3 chase = scene.view.transform.position;
 		Do("press C");
@@ -90,7 +90,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J4_EscapePausesAndResumes () {
+	public void EscapePausesAndResumes () {
 		Start();
 		Do("press Escape", "wait 1");
 		VehicleControl control = scene.cars[0].GetComponent<VehicleControl>();
@@ -112,7 +112,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J5_OnlyACarOnItsRoofIsFlippedBack () {
+	public void OnlyACarOnItsRoofIsFlippedBack () {
 		Start();
 		Do("pose 0 0 30 180", "press P");
 		Assert.InRange((scene.view.target.eulerAngles.z + 1) % 360, 0, 2);
@@ -123,7 +123,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J6_SoundSettingSetsTheVolume () {
+	public void SoundSettingSetsTheVolume () {
 		Start();
 		Assert.Equal(1, AudioListener.volume);
 		PlayerPrefs.SetInt("Sound", 0);
@@ -132,14 +132,14 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J7_OnlyTheSavedLevelsMarkerShows () {
+	public void OnlyTheSavedLevelsMarkerShows () {
 		PlayerPrefs.SetInt("Level", 2);
 		Start();
 		Assert.Equal(new[] { false, false, true, false }, System.Array.ConvertAll(scene.markers, m => m.activeSelf));
 	}
 
 	[Fact]
-	public void J8_BlurRisesAtShiftPowerAndFades () {
+	public void BlurRisesAtShiftPowerAndFades () {
 		Start();
 		MotionBlur blur = scene.view.GetComponent<MotionBlur>();
 		Do("boost on", "wait 1");
@@ -149,7 +149,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J9_ClickStartsTheMission () {
+	public void ClickStartsTheMission () {
 		PlayerPrefs.SetInt("Level", 1);
 		Start();
 		Do("click");
@@ -161,7 +161,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J10_EachLevelsRoutePaysItsRewardAndStoresTheNextLevel () {
+	public void EachLevelsRoutePaysItsRewardAndStoresTheNextLevel () {
 		Start();
 		int[] points = { 11, 10, 10, 11 };
 		int[] cash = { 40000, 120000, 240000, 440000 };
@@ -184,7 +184,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J11_TheTimeRunsOutAndTheMissionResets () {
+	public void TheTimeRunsOutAndTheMissionResets () {
 		Start();
 		Do("click");
 		Assert.Equal(("02 : 30", Color.cyan, 1, 150f), (scene.checkpoint.Timer.text, scene.checkpoint.Timer.color, PlayerPrefs.GetInt("1stStart"), PlayerPrefs.GetFloat("TotalTime")));
@@ -200,7 +200,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J12_IAndOStoreTheLevelDuringAMission () {
+	public void IAndOStoreTheLevelDuringAMission () {
 		Start();
 		Do("press I");
 		Assert.Equal(0, PlayerPrefs.GetInt("Level"));
@@ -211,7 +211,7 @@ public class JobTests : System.IDisposable {
 	}
 
 	[Fact]
-	public void J13_TheNitroPickupIsTakenForGood () {
+	public void TheNitroPickupIsTakenForGood () {
 		Start();
 		Do("nitro");
 		Assert.Equal((1, 1, false), (scene.particles[5].particleCount, PlayerPrefs.GetInt("Nitro"), GameObject.all.Contains(scene.pickup)));
